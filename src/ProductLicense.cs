@@ -9,7 +9,6 @@ namespace Garletor.Common.Licensing.Provider.Nalpeiron
     /// </summary>
     internal class ProductLicense : IProductLicense
     {
-        private readonly LicensingProvider _provider;
         private readonly Garletor.Core.FileCheck.Product _fileCheckProduct;
         private readonly Garletor.Core.FileCheck.License _fileCheckLicense;
         private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
@@ -17,7 +16,6 @@ namespace Garletor.Common.Licensing.Provider.Nalpeiron
         public ProductLicense(LicensingProvider provider, Garletor.Core.FileCheck.Product fileCheckProduct,
             Garletor.Core.FileCheck.License fileCheckLicense)
         {
-            _provider = provider;
             _fileCheckProduct = fileCheckProduct;
             _fileCheckLicense = fileCheckLicense;
         }
