@@ -346,7 +346,7 @@ namespace Garletor.Common.Licensing.Provider.Nalpeiron
                     {
                         // Without write rights no server address is passed, even though the check
                         // above let a matching serverAddress through.
-                        networkfc = new Garletor.Core.FileCheck.NetworkFileCheck(_config.NetworkLicenseInfo.FileCheckDllPath, (string)null);
+                        networkfc = new Garletor.Core.FileCheck.NetworkFileCheck(_config.NetworkLicenseInfo.FileCheckDllPath, null);
                     }
                     sdlproduct = new Garletor.Core.FileCheck.Product(networkfc, _config.NetworkLicenseInfo.ProductInfo.GetFileCheckProductInfo());
                 }
